@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Helicopter on the pallet pad: its rotor turns and its engine runs while the player stands on the
+/// pad.
+/// </summary>
+public class Huey : MonoBehaviour {
+	
+	public string rotorAnim = "rotor";
+	
+	public void Activate(){
+		animation.Play(rotorAnim);
+		audio.Play();
+	}
+	
+	public void Deactivate(){
+		animation.Stop();
+		audio.Stop();
+	}
+}
