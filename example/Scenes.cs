@@ -84,6 +84,7 @@ public static class Scenes
 		menu.proPopup.SetActive(false);
 		Buttons("PlayButton", "ProfileButton", "EnergyButton1", "LeaderboardButton", "AchievementsButton", "MoreGamesButton",
 			"RateButton", "ShareButton", "GoProButton", "Dino1Button", "Dino2Button", "Dino3Button");
+		new GameObject("ShareController").AddComponent<ShareController>();
 		GameObject toggle = new GameObject("RiderToggle");
 		toggle.AddComponent<UIToggle>();
 		toggle.AddComponent<TapHandler>();
@@ -178,6 +179,7 @@ public static class Scenes
 		lake.layer = 9;
 
 		GameObject boat = Body("Boat", true);
+		boat.transform.position = new Vector3(6, 0, 8);
 		boat.AddComponent<BoatScript>().fallingObjects = new ObjectScript[] { Crate(boat) };
 
 		Huey heli = Body("Huey", false).AddComponent<Huey>();
@@ -187,6 +189,7 @@ public static class Scenes
 		Body("Lift", false).AddComponent<PalletScript>().movingPallet = true;
 
 		GameObject plane = Body("Plane", true);
+		plane.transform.position = new Vector3(-30, 10, 30);
 		plane.rigidbody.useGravity = false;
 		plane.collider.isTrigger = true;
 		plane.AddComponent<AudioSource>();

@@ -53,6 +53,24 @@ public class AdManager : MonoBehaviour
 		
 	}
 	
+	void OnEnable()
+	{
+		Chartboost.didCacheInterstitial += didCacheInterstitial;
+		Chartboost.didCacheRewardedVideo += didCacheRewardedVideo;
+		Chartboost.didCompleteRewardedVideo += didCompleteRewardedVideo;
+		Chartboost.didFailToLoadInterstitial += didFailToLoadInterstitial;
+		Chartboost.didFailToLoadRewardedVideo += didFailToLoadRewardedVideo;
+	}
+	
+	void OnDisable()
+	{
+		Chartboost.didCacheInterstitial -= didCacheInterstitial;
+		Chartboost.didCacheRewardedVideo -= didCacheRewardedVideo;
+		Chartboost.didCompleteRewardedVideo -= didCompleteRewardedVideo;
+		Chartboost.didFailToLoadInterstitial -= didFailToLoadInterstitial;
+		Chartboost.didFailToLoadRewardedVideo -= didFailToLoadRewardedVideo;
+	}
+	
 	void OnDestroy() 
 	{
 		Destroy(sharedInstance);

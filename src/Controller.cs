@@ -1157,7 +1157,7 @@ public class Controller : MonoBehaviour
 				mission = 12;
 				break;
 			case 7:
-				mission = 300;
+				mission = 30;
 				break;
 			case 8:
 				mission = 3000;
@@ -1415,7 +1415,7 @@ public class Controller : MonoBehaviour
 				info = "Seal it Up\nSmash 8 Gas Tanks";
 				break;
 			case 3:
-				info = "Metal Sound\nSmash 2 Containers";
+				info = "Metal Sound\nSmash 20 Containers";
 				break;
 			case 4:
 				info = "Cracker Crunch\nEat 30 People";
@@ -1750,8 +1750,7 @@ public class Controller : MonoBehaviour
 
 		if(difference > refillTime)
 		{
-			PlayerPrefs.SetInt(lastTimeKey, totalSeconds);
-			PlayerPrefs.Save();
+			SaveValue(lastTimeKey, totalSeconds);
 			
 			int timesFillUp = difference / refillTime;
 
@@ -1829,8 +1828,19 @@ public class Controller : MonoBehaviour
 		AddNotification(time, "Get in the game! Your energy is full. Play now to improve your world ranking");
 	}
 
+	/// <summary>
+	/// Schedules the iPhone notification, cancelling the one scheduled before.
+	/// </summary>
 	void AddNotification(float time, string message)
 	{
+		if(Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			NotificationServices.CancelAllLocalNotifications();
+			LocalNotification notification = new LocalNotification();
+			notification.fireDate = DateTime.Now.AddSeconds(time);
+			notification.alertBody = message;
+			NotificationServices.ScheduleLocalNotification(notification);
+		}
 	}
 
 

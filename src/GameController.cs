@@ -128,7 +128,7 @@ public class GameController : MonoBehaviour {
 	}
 	
 	private void UpdateMissionTime(){
-		missionTimeLabel.text = "Time: " + (int)missionTime;
+		missionTimeLabel.text = "Time: " + (int)System.Math.Ceiling(missionTime);
 	}
 	
 	/// <summary>

@@ -193,7 +193,7 @@ public class Window : MonoBehaviour {
 			inAppButton.gameObject.SetActive(false);
 		}
 		else{
-			int timeDiff = Controller.SharedController().GetTimeDiff();
+			int timeDiff = Controller.SharedController().refillTime - Controller.SharedController().GetTimeDiff();
 			int minutes = timeDiff / 60;
 			int seconds = timeDiff % 60;
 			messageLabel.text = "You have " + energyCount + " energy.\n Energy will recharge\n in " + minutes + " minutes\n and " + seconds + " seconds.";
