@@ -6,10 +6,8 @@ using UnityEngine;
 /// </summary>
 public class Huey : MonoBehaviour {
 	
-	public string rotorAnim = "rotor";
-	
 	public void Activate(){
-		animation.Play(rotorAnim);
+		animation.Play("rotor");
 		audio.Play();
 	}
 	

@@ -1,7 +1,6 @@
 // Stand-in for the Heyzap ad SDK: no ads are fetched or shown. A fetch makes the ad available a
 // moment later ("available"); show answers "show", for a rewarded ad "incentivized_result_complete",
 // then "hide", and uses the ad up until the next fetch; with none available it answers "failed".
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,77 +14,30 @@ public static class HeyzapAds
 	}
 }
 
-public static class HZInterstitialAd
+public sealed class HZInterstitialAd : HZAd<HZInterstitialAd>
 {
-	public delegate void AdDisplayListener(string state, string tag);
-
-	internal static readonly HZAdUnit unit = new HZAdUnit("an interstitial", false);
-
-	public static void setDisplayListener(AdDisplayListener listener)
-	{
-		unit.listener = (state, tag) => listener(state, tag);
-	}
-
-	public static void fetch(string tag)
-	{
-		unit.Fetch(tag);
-	}
-
-	public static bool isAvailable(string tag)
-	{
-		return unit.IsAvailable(tag);
-	}
-
-	public static void show(string tag)
-	{
-		unit.Show(tag);
-	}
 }
 
-public static class HZIncentivizedAd
+public sealed class HZIncentivizedAd : HZAd<HZIncentivizedAd>
 {
-	public delegate void AdDisplayListener(string state, string tag);
-
-	internal static readonly HZAdUnit unit = new HZAdUnit("a rewarded video", true);
-
-	public static void setDisplayListener(AdDisplayListener listener)
-	{
-		unit.listener = (state, tag) => listener(state, tag);
-	}
-
-	public static void fetch(string tag)
-	{
-		unit.Fetch(tag);
-	}
-
-	public static bool isAvailable(string tag)
-	{
-		return unit.IsAvailable(tag);
-	}
-
-	public static void show(string tag)
-	{
-		unit.Show(tag);
-	}
 }
 
 /// <summary>
 /// One kind of Heyzap ad: which tags are available and who listens.
 /// </summary>
-internal sealed class HZAdUnit
+public abstract class HZAd<T>
 {
-	internal Action<string, string> listener;
-	readonly HashSet<string> available = new HashSet<string>();
-	readonly string kind;
-	readonly bool incentivized;
+	public delegate void AdDisplayListener(string state, string tag);
 
-	internal HZAdUnit(string kind, bool incentivized)
+	static AdDisplayListener listener;
+	static readonly HashSet<string> available = new HashSet<string>();
+
+	public static void setDisplayListener(AdDisplayListener displayListener)
 	{
-		this.kind = kind;
-		this.incentivized = incentivized;
+		listener = displayListener;
 	}
 
-	internal void Fetch(string tag)
+	public static void fetch(string tag)
 	{
 		Host.Later(() => {
 			available.Add(tag);
@@ -93,19 +45,20 @@ internal sealed class HZAdUnit
 		});
 	}
 
-	internal bool IsAvailable(string tag)
+	public static bool isAvailable(string tag)
 	{
 		return available.Contains(tag);
 	}
 
-	internal void Show(string tag)
+	public static void show(string tag)
 	{
 		if(!available.Remove(tag))
 		{
 			Raise("failed", tag);
 			return;
 		}
-		Debug.Log("Heyzap shows " + kind + " for " + tag);
+		bool incentivized = typeof(T) == typeof(HZIncentivizedAd);
+		Debug.Log("Heyzap shows " + (incentivized ? "a rewarded video" : "an interstitial") + " for " + tag);
 		Raise("show", tag);
 		if(incentivized)
 		{
@@ -114,7 +67,7 @@ internal sealed class HZAdUnit
 		Raise("hide", tag);
 	}
 
-	void Raise(string state, string tag)
+	static void Raise(string state, string tag)
 	{
 		if(listener != null)
 		{
@@ -122,7 +75,7 @@ internal sealed class HZAdUnit
 		}
 	}
 
-	internal void Reset()
+	internal static void Reset()
 	{
 		available.Clear();
 		listener = null;

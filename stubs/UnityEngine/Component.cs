@@ -34,11 +34,6 @@ namespace UnityEngine
 			set { owner.tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return owner.CompareTag(tag);
-		}
-
 		public T GetComponent<T>() where T : Component
 		{
 			return owner.GetComponent<T>();
@@ -187,7 +182,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform root
+		internal Transform root
 		{
 			get { return parentTransform == null ? this : parentTransform.root; }
 		}
@@ -246,7 +241,7 @@ namespace UnityEngine
 			set { localPosition = parentTransform == null ? value : parentTransform.ToLocal(value); }
 		}
 
-		public Quaternion rotation
+		internal Quaternion rotation
 		{
 			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }

@@ -130,7 +130,7 @@ namespace UnityEngine
 	/// </summary>
 	public sealed class Animation : Behaviour
 	{
-		public Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+		private Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		[NonSerialized] string playing;
 
 		public void AddClip(AnimationClip clip, string newName)

@@ -840,8 +840,8 @@ namespace UnityEngine
 			PlayerPrefs.Load(null);
 			NotificationServices.scheduled.Clear();
 			Chartboost.Reset();
-			HZInterstitialAd.unit.Reset();
-			HZIncentivizedAd.unit.Reset();
+			HZInterstitialAd.Reset();
+			HZIncentivizedAd.Reset();
 			PlayGameServices.Reset();
 			KTInApp.Reset();
 			log.Clear();

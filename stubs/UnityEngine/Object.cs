@@ -244,11 +244,6 @@ namespace UnityEngine
 			Host.Send(this, methodName, Host.NoArgument, true);
 		}
 
-		public void SendMessage(string methodName, object value)
-		{
-			Host.Send(this, methodName, value, true);
-		}
-
 		/// <summary>
 		/// The first active scene object with that name.
 		/// </summary>

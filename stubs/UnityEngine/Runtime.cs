@@ -38,7 +38,6 @@ namespace UnityEngine
 
 	public sealed class Time
 	{
-		public static float time { get { return Host.time; } }
 		public static float deltaTime { get { return Host.deltaTime; } }
 
 		/// <summary>
@@ -99,7 +98,7 @@ namespace UnityEngine
 			Console.WriteLine(line);
 		}
 
-		public static void LogError(object message)
+		internal static void LogError(object message)
 		{
 			Log("Error: " + message);
 		}
@@ -197,11 +196,6 @@ namespace UnityEngine
 				lines.Add((pair.Value is int ? "i " : "s ") + Uri.EscapeDataString(pair.Key) + " " + Uri.EscapeDataString(pair.Value.ToString()));
 			}
 			File.WriteAllLines(file, lines.ToArray());
-		}
-
-		public static void DeleteAll()
-		{
-			values.Clear();
 		}
 
 		internal static void Load(string path)
