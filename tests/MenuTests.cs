@@ -13,7 +13,7 @@ public class MenuTests : GameTest
 		Assert.Equal("android.free.energy", Controller.energyRefillId);
 		Assert.Equal("com.example.dinogame", Controller.androidPackageName);
 
-		Instantiate(controller.gameObject);
+		UnityEngine.Object.Instantiate(controller.gameObject);
 		Host.Frame();
 		Tap("PlayButton");
 		Assert.Same(controller, Controller.SharedController());
@@ -244,10 +244,5 @@ public class MenuTests : GameTest
 		Host.Wait(0.1f);
 		Assert.Equal("GamePlayScene2", Application.loadedLevelName);
 		Assert.Empty(Host.guiBoxes);
-	}
-
-	static void Instantiate(GameObject original)
-	{
-		UnityEngine.Object.Instantiate(original);
 	}
 }
