@@ -10,7 +10,7 @@ using UnityEngine;
 public static class Program
 {
 	const string Usage = "options: [--platform desktop|iphone|android] [--pro] [--amazon] [--prefs FILE]\n" +
-		"commands: tap NAME | hit NAME | send NAME MESSAGE | drag DX | gui TEXT | wait SECONDS | show";
+		"commands: tap NAME | hit NAME [OTHER] | leave NAME [OTHER] | send NAME MESSAGE | drag DX | gui TEXT | wait SECONDS | show [NAME]";
 
 	public static int Main(string[] args)
 	{
@@ -22,6 +22,10 @@ public static class Program
 			{
 				string platform = args[++i];
 				Host.platform = platform == "iphone" ? RuntimePlatform.IPhonePlayer : platform == "android" ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
+				if(Host.platform == RuntimePlatform.IPhonePlayer)
+				{
+					Host.operatingSystem = "iPhone OS 8.1";
+				}
 			}
 			else if(args[i] == "--prefs" && i + 1 < args.Length)
 			{
@@ -76,6 +80,7 @@ public static class Program
 		{
 		case "tap":
 		case "hit":
+		case "leave":
 		case "send":
 			string[] parts = rest.Split(' ');
 			GameObject target = GameObject.Find(parts[0]);
@@ -87,17 +92,29 @@ public static class Program
 			{
 				target.SendMessage("OnClick");
 			}
-			else if(words[0] == "hit")
+			else if(words[0] == "send")
 			{
-				Host.Collide(target, GameObject.FindWithTag("Player"));
-			}
-			else if(parts.Length == 2)
-			{
+				if(parts.Length != 2)
+				{
+					return Usage;
+				}
 				target.SendMessage(parts[1]);
 			}
 			else
 			{
-				return Usage;
+				GameObject other = parts.Length > 1 ? GameObject.Find(parts[1]) : GameObject.FindWithTag("Player");
+				if(other == null)
+				{
+					return "no active object named " + (parts.Length > 1 ? parts[1] : "Player");
+				}
+				if(words[0] == "hit")
+				{
+					Host.Collide(target, other);
+				}
+				else
+				{
+					Host.Separate(target, other);
+				}
 			}
 			break;
 		case "drag":
@@ -105,9 +122,21 @@ public static class Program
 			{
 				return Usage;
 			}
-			Host.SetMouse(true, number);
-			Host.Frame();
-			Host.SetMouse(false, 0);
+			if(Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
+			{
+				Touch touch = new Touch();
+				touch.phase = TouchPhase.Moved;
+				touch.deltaPosition = new Vector2(number, 0);
+				Host.SetTouches(touch);
+				Host.Frame();
+				Host.SetTouches();
+			}
+			else
+			{
+				Host.SetMouse(true, number);
+				Host.Frame();
+				Host.SetMouse(false, 0);
+			}
 			break;
 		case "gui":
 			Host.PressGui(rest);
@@ -120,6 +149,10 @@ public static class Program
 			Host.Wait(number);
 			return null;
 		case "show":
+			if(rest.Length > 0)
+			{
+				return ShowObject(rest);
+			}
 			Show();
 			return null;
 		default:
@@ -164,6 +197,36 @@ public static class Program
 		{
 			Console.WriteLine("  " + entry.Key + ": " + entry.Value);
 		}
+	}
+
+	/// <summary>
+	/// One object, active or not: where it is, its body, the animation it plays and the clip of
+	/// each of its audio sources.
+	/// </summary>
+	static string ShowObject(string name)
+	{
+		GameObject[] named = Array.FindAll(Host.SceneObjects(), found => found.name == name);
+		GameObject go = Array.Find(named, found => found.activeInHierarchy) ?? (named.Length > 0 ? named[0] : null);
+		if(go == null)
+		{
+			return "no object named " + name;
+		}
+		Console.WriteLine("  " + name + ": " + (go.activeInHierarchy ? "active" : "inactive") + ", position " + go.transform.position + ", angles " + go.transform.eulerAngles);
+		Rigidbody body = go.rigidbody;
+		if(body)
+		{
+			Console.WriteLine("  body: " + (body.isKinematic ? "kinematic" : "not kinematic") + ", velocity " + body.velocity);
+		}
+		Animation animation = go.animation;
+		if(animation)
+		{
+			Console.WriteLine("  animation: " + (animation.isPlaying ? Host.Playing(animation) : "none"));
+		}
+		foreach(AudioSource source in go.GetComponents<AudioSource>())
+		{
+			Console.WriteLine("  audio: " + (source.isPlaying && source.clip ? source.clip.name : "none"));
+		}
+		return null;
 	}
 
 	static void PrintChanges(Dictionary<string, string> before, Dictionary<string, string> after)

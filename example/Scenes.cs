@@ -167,7 +167,7 @@ public static class Scenes
 		goat.rider = Child(player, "Rider");
 
 		GameObject hydrant = Prop("Hydrant");
-		hydrant.AddComponent<AudioSource>();
+		Sound(hydrant, "water");
 		Child(hydrant, "Water").SetActive(false);
 		Prop("Tree");
 		Prop("football");
@@ -184,7 +184,7 @@ public static class Scenes
 
 		Huey heli = Body("Huey", false).AddComponent<Huey>();
 		Animated(heli.gameObject, "rotor");
-		heli.gameObject.AddComponent<AudioSource>();
+		Sound(heli.gameObject, "engine");
 		Body("PalletPad", false).AddComponent<PalletScript>().heli = heli;
 		Body("Lift", false).AddComponent<PalletScript>().movingPallet = true;
 
@@ -192,13 +192,13 @@ public static class Scenes
 		plane.transform.position = new Vector3(-30, 10, 30);
 		plane.rigidbody.useGravity = false;
 		plane.collider.isTrigger = true;
-		plane.AddComponent<AudioSource>();
+		Sound(plane, "plane");
 		Path(plane, false);
 		plane.AddComponent<PlaneScript>();
 
 		GameObject rocket = Body("Rocket", true);
 		rocket.rigidbody.isKinematic = true;
-		rocket.AddComponent<AudioSource>();
+		Sound(rocket, "launch");
 		rocket.AddComponent<RocketScript>().particle = Child(rocket, "Flame");
 		rocket.GetComponent<RocketScript>().particle.SetActive(false);
 
@@ -241,7 +241,7 @@ public static class Scenes
 			car.transform.parent = group.transform;
 			car.transform.localPosition = new Vector3(i * 12, 0, 20);
 			car.rigidbody.useGravity = false;
-			car.AddComponent<AudioSource>();
+			Sound(car, "train");
 			car.AddComponent<VehicleScript>().startTime = 2;
 		}
 		return group;
@@ -366,6 +366,11 @@ public static class Scenes
 			animation.AddClip(animationClip, clip);
 		}
 		return animation;
+	}
+
+	static void Sound(GameObject go, string clip)
+	{
+		go.AddComponent<AudioSource>().clip = Clip(clip);
 	}
 
 	static AudioClip Clip(string name)

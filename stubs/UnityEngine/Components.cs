@@ -131,7 +131,7 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour
 	{
 		private Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-		[NonSerialized] string playing;
+		[NonSerialized] internal string playing;
 
 		public void AddClip(AnimationClip clip, string newName)
 		{

@@ -118,6 +118,14 @@ namespace UnityEngine
 			touches.AddRange(current);
 		}
 
+		/// <summary>
+		/// The clip the animation plays, null when it plays none.
+		/// </summary>
+		public static string Playing(Animation animation)
+		{
+			return animation.playing;
+		}
+
 		public static void PressGui(string text)
 		{
 			pressedGuiButton = text;

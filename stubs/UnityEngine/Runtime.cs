@@ -305,7 +305,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// iOS notifications: the stand-in keeps the scheduled ones.
+	/// iOS notifications: the stand-in keeps the scheduled ones and logs each.
 	/// </summary>
 	public sealed class NotificationServices
 	{
@@ -318,6 +318,7 @@ namespace UnityEngine
 
 		public static void ScheduleLocalNotification(LocalNotification notification)
 		{
+			Debug.Log("Notification at " + notification.fireDate.ToString("yyyy-MM-dd HH:mm:ss") + ": " + notification.alertBody);
 			scheduled.Add(notification);
 		}
 
@@ -330,10 +331,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-	public enum TimeScope
+	/// <summary>
+	/// Not part of Unity: the compiler sees a namespace only through a type in it, and
+	/// ShareController's using names this one.
+	/// </summary>
+	sealed class Namespace
 	{
-		Today,
-		Week,
-		AllTime
 	}
 }
