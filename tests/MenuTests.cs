@@ -1,9 +1,23 @@
 using System;
+using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
 public class MenuTests : GameTest
 {
+	[DllImport("libc")]
+	static extern int dup(int fd);
+
+	[DllImport("libc")]
+	static extern int dup2(int fd, int target);
+
+	[DllImport("libc")]
+	static extern int open(string path, int flags);
+
+	[DllImport("libc")]
+	static extern int close(int fd);
+
 	[Fact]
 	public void Boot_keeps_one_controller_with_the_free_ids_and_starts_the_ads()
 	{
@@ -202,12 +216,20 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Share_on_iphone_calls_the_native_view()
+	public void Share_on_iphone_opens_the_native_view()
 	{
 		Boot(RuntimePlatform.IPhonePlayer);
+		// The native stand-in prints to standard output: catch it in a file for the tap.
+		string path = Path.GetTempFileName();
+		int output = dup(1);
+		int file = open(path, 1);
+		dup2(file, 1);
 		Tap("ShareButton");
-		Assert.IsAssignableFrom<TypeLoadException>(Host.exceptions[0]);
-		Host.exceptions.Clear();
+		dup2(output, 1);
+		close(file);
+		close(output);
+		Assert.Contains("Share view from ShareController: Grow your Croc from a baby to a Giant!  https://itunes.apple.com/us/app/crocodile-simulator/id100000001", File.ReadAllText(path));
+		File.Delete(path);
 	}
 
 	[Fact]
