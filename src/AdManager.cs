@@ -73,7 +73,10 @@ public class AdManager : MonoBehaviour
 	
 	void OnDestroy() 
 	{
-		Destroy(sharedInstance);
+		if(sharedInstance == this)
+		{
+			Destroy(sharedInstance);
+		}
 	}
 	
 	IEnumerator FetchItems()

@@ -36,13 +36,13 @@ public class AnimalScript : MonoBehaviour
 			else if(animalType == AnimalType.kLion)
 				axis = transform.TransformDirection(Vector3.left);
 			
-			transform.Translate (axis * Time.deltaTime * 4f);
+			transform.Translate (axis * Time.deltaTime * 4f, Space.World);
 		}
 	}
 	
 	void OnCollisionEnter(Collision other)
 	{
-		if(other.gameObject.CompareTag("Player"))
+		if(other.gameObject.CompareTag("Player") && !isHit)
 		{
 			isHit = true;
 			animation.Stop ();

@@ -42,12 +42,12 @@ public class CameraScript : MonoBehaviour
 			return;
 		}
 		
-		// The intro turns 2.5 degrees each frame and stops once local Y angle falls between 0 and
-		// 1, then records the rest offset from there.
+		// The intro turns 2.5 degrees each frame and stops once local Y angle falls within the
+		// last step before 0, then records the rest offset from there.
 		if(startingRotation)
 		{
 			transform.RotateAround (target.position, Vector3.down, 2.5f);
-			if(transform.localEulerAngles.y >= 0 && transform.localEulerAngles.y <= 1)
+			if(transform.localEulerAngles.y >= 0 && transform.localEulerAngles.y < 2.5f)
 			{
 				startingRotation = false;
 				posDiff = new Vector3 (transform.localPosition.x - target.localPosition.x, transform.localPosition.y - target.localPosition.y, transform.localPosition.z - target.localPosition.z);

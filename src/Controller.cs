@@ -534,9 +534,10 @@ public class Controller : MonoBehaviour
 				PlayGameServices.submitScore(currentLeaderboardId, totalScore);
 			}
 		}
-		// The boards are loaded in a fixed order: high score, then total kills, then total score,
-		// then high score again. The pending additions are cleared after the total-score board, so
-		// each addition is submitted at most once per pass.
+		// The boards are loaded in a fixed order: high score, then total kills, then total score.
+		// The pending additions are cleared after the total-score board, so each addition is
+		// submitted at most once per pass; a pass that added them is followed by one more, which
+		// loads the new ranks, and the chain then stops.
 		if(currentLeaderboardId.Equals(androidHighScoreKey))
 		{
 			currentLeaderboardId = androidTotalKillsKey;
@@ -549,8 +550,8 @@ public class Controller : MonoBehaviour
 		}
 		else if(currentLeaderboardId.Equals(androidTotalScoreKey))
 		{
+			currentLeaderboardId = shouldAdd ? androidHighScoreKey : string.Empty;
 			shouldAdd = false;
-			currentLeaderboardId = androidHighScoreKey;
 			if(!currentLeaderboardId.Equals(string.Empty))
 			{
 				PlayGameServices.loadScoresForLeaderboard(currentLeaderboardId, GPGLeaderboardTimeScope.AllTime, false, false);
@@ -1469,8 +1470,8 @@ public class Controller : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the first character after "iPhone OS " is parsed, so a two-digit major version reads as
-	/// its first digit. If parsing fails, TryParse sets the result to 0, not -1.
+	/// The major version after "iPhone OS ", up to the first dot. If parsing fails, TryParse sets
+	/// the result to 0, not -1.
 	/// </summary>
 	public float iOSVersion
 	{
@@ -1478,7 +1479,7 @@ public class Controller : MonoBehaviour
 		{
 			float value = -1.0f;
 			string versionStr = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-			float.TryParse (versionStr.Substring(0,1), out value);
+			float.TryParse (versionStr.Split('.')[0], out value);
 			return value;
 		}
 	}
@@ -1535,10 +1536,8 @@ public class Controller : MonoBehaviour
 		score += GetTotalScore();
 
 		SaveValue(totalScoreKey, score);
-		// Each achievement fires only when the new total lands inside its narrow band. For
-		// example, a total that jumps from 199000 to 201000 passes the 200000 band and fires
-		// nothing.
-		if(score >= 500000 && score <= 500600)
+		// Only the highest achievement the new total has reached is submitted.
+		if(score >= 500000)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "grp.com.crocodile.simulator.score500000", true);
 			if(!SharedController().isAmazon)
@@ -1546,7 +1545,7 @@ public class Controller : MonoBehaviour
 				PlayGameServices.unlockAchievement("PLAY_GAMES_ACHIEVEMENT_SCORE_500000", true);
 			}
 		}
-		else if(score >= 200000 && score <= 200500)
+		else if(score >= 200000)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "grp.com.crocodile.simulator.score200000", true);
 			if(!SharedController().isAmazon)
@@ -1554,7 +1553,7 @@ public class Controller : MonoBehaviour
 				PlayGameServices.unlockAchievement("PLAY_GAMES_ACHIEVEMENT_SCORE_200000", true);
 			}
 		}
-		else if(score >= 100000 && score <= 100500)
+		else if(score >= 100000)
 		{
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "grp.com.crocodile.simulator.score100000", true);
 			if(!SharedController().isAmazon)
@@ -1571,6 +1570,9 @@ public class Controller : MonoBehaviour
 
 	public void SetTotalKills(int kills)
 	{
+		// Sends this run's kills as the increment step.
+		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_A", kills);
+		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_B", kills);
 		kills += GetTotalKills();
 		
 		// Only one tier is submitted per call. Once the total reaches 500, the 100 tier is no
@@ -1584,9 +1586,6 @@ public class Controller : MonoBehaviour
 			KTGameCenter.SharedCenter().SubmitAchievement(100, "grp.com.crocodile.simulator.smash100", true);
 		}
 		SaveValue(totalKillsKey, kills);
-		// Sends the new running total as the increment step, not this run's kills.
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_A", kills);
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_B", kills);
 	}
 
 	private void IncrementAndroidAchievmentCount(string key, int kills)
@@ -1692,9 +1691,9 @@ public class Controller : MonoBehaviour
 				}
 				
 				SaveValue(energyKey, count);
-				// The timestamp is reset to now, so the leftover part of an interval is dropped.
-				// In the example, 40 seconds are lost.
-				SaveValue(lastTimeKey, totalSeconds);
+				// The timestamp moves on by the whole intervals only, so the leftover part of an
+				// interval counts toward the next refill.
+				SaveValue(lastTimeKey, previousSeconds + timesFillUp * refillTime);
 
 			}
 		}
@@ -1762,7 +1761,7 @@ public class Controller : MonoBehaviour
 			}
 			
 			SaveValue(energyKey, count);
-			SaveValue(lastTimeKey, totalSeconds);
+			SaveValue(lastTimeKey, previousSconds + timesFillUp * refillTime);
 		}
 		
 	}

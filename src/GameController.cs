@@ -155,6 +155,11 @@ public class GameController : MonoBehaviour {
 			Controller.totalScore = score;
 			Controller.killingsScore = kills;
 			Controller.shouldAdd = true;
+			// The board chain adds them in a pass, started here when none is running.
+			if(Controller.currentLeaderboardId == string.Empty && Controller.androidHighScoreKey != string.Empty){
+				Controller.currentLeaderboardId = Controller.androidHighScoreKey;
+				PlayGameServices.loadScoresForLeaderboard(Controller.currentLeaderboardId, GPGLeaderboardTimeScope.AllTime, false, false);
+			}
 		}
 	}
 }

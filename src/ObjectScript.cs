@@ -175,14 +175,14 @@ public class ObjectScript : MonoBehaviour {
 			if(fallingObject && rigidbody){
 				if (animation){
 					canCheckForHit = false;
-					StartCoroutine(ToggleHit());
 					if(!hitWater){
+						StartCoroutine(ToggleHit());
 						return;	
 					}
 				}else if(gameObject.GetComponent<Animator>()){
 					canCheckForHit = false;
-					StartCoroutine(ToggleHit());
 					if(!hitWater){
+						StartCoroutine(ToggleHit());
 						return;	
 					}	
 				}
@@ -323,6 +323,7 @@ public class ObjectScript : MonoBehaviour {
 			BoxCollider bc = collider as BoxCollider;
 			bc.size = new Vector3(bc.size.x, bc.size.y, 0.2f);
 			isExploding = true;
+			StartCoroutine(ToggleExplosion());
 		}
 	}
 	

@@ -77,6 +77,7 @@ public class PlaneScript : MonoBehaviour {
 		// Velocity, gravity, trigger and rotation are all restored so the next hit starts from the
 		// same state as the first.
 		rigidbody.velocity = Vector3.zero;
+		rigidbody.angularVelocity = Vector3.zero;
 		transform.position = startingPosition;
 		isBeingHit = false;
 		canCheckForHit = true;

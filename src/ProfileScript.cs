@@ -97,7 +97,7 @@ public class ProfileScript : MonoBehaviour {
 		StopCoroutine("ReturnToIdle");
 		goatAnim.Stop();
 		goatAnim.Play(animName);
-		StartCoroutine(ReturnToIdle(goatAnim.GetClip(animName).length));
+		StartCoroutine("ReturnToIdle", goatAnim.GetClip(animName).length);
 	}
 	
 	IEnumerator ReturnToIdle(float delay){

@@ -16,7 +16,7 @@ public class SpiderScript : MonoBehaviour
 	{
 		if (!isHit) {
 			// Walks at 4 units per second until it hits the player.
-			transform.Translate(-transform.forward * Time.deltaTime * 4);
+			transform.Translate(-transform.forward * Time.deltaTime * 4, Space.World);
 		}
 	}
 	
@@ -26,7 +26,7 @@ public class SpiderScript : MonoBehaviour
 	/// </summary>
 	void OnCollisionEnter(Collision other)
 		{
-		if (other.gameObject.tag == "Player") {
+		if (other.gameObject.tag == "Player" && !isHit) {
 			isHit = true;
 			animation.Stop();
 			animation.Play("attack");

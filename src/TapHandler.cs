@@ -144,6 +144,10 @@ public class TapHandler : MonoBehaviour
 			break;		
 				
 		case "RestartButton":						
+			// Returns if the loading label is already showing, so a second restart does not start.
+			if (GameController.SharedController().loadingLabel.gameObject.activeSelf) {				
+				return;
+			}						
 			// Restarting costs energy. With too little energy, it shows the low energy window and
 			// does not restart.
 			if (!Controller.SharedController().DecreaseEnergy()) {
@@ -154,10 +158,6 @@ public class TapHandler : MonoBehaviour
 			// lines below after the loading overlay appears.
 			if (Controller.SharedController().IsUnlimitedTimePurchased() || Controller.SharedController().isProVersion) {				
 				GameController.SharedController().CalculateAndSubmitScore();
-			}						
-			// Returns if the loading label is already showing, so a second restart does not start.
-			if (GameController.SharedController().loadingLabel.gameObject.activeSelf) {				
-				return;
 			}						
 			// Resets the time scale, which pausing sets to 0; the next scene would otherwise start
 			// frozen.

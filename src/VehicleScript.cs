@@ -24,7 +24,7 @@ public class VehicleScript : MonoBehaviour {
 		destination = 1;
 		startPos = transform.position;
 		startRotation = transform.eulerAngles;
-		StartCoroutine(MoveTrain(startTime));
+		StartCoroutine("MoveTrain", startTime);
 	}
 	
 	void FixedUpdate () {
@@ -62,7 +62,7 @@ public class VehicleScript : MonoBehaviour {
 	/// Any other value only releases physics.
 	/// </summary>
 	public void Stop(int dest){
-		if(!canCheckForEnd)
+		if(dest == 1 && !canCheckForEnd)
 			return;
 		if(dest == 1){
 			if(!canCheckForEnd){
@@ -71,7 +71,7 @@ public class VehicleScript : MonoBehaviour {
 			destination++;
 			isBeingHit = false;
 			shouldStop = true;
-			StartCoroutine(MoveTrain(startTime));
+			StartCoroutine("MoveTrain", startTime);
 			canCheckForEnd = false;
 			shouldStop = true;
 			rigidbody.velocity = Vector3.zero;
@@ -81,7 +81,7 @@ public class VehicleScript : MonoBehaviour {
 		else if(dest == 2 || dest == -1){
 			StopCoroutine("MoveTrain");
 			StopCoroutine("Reset");
-			StartCoroutine(Reset());
+			StartCoroutine("Reset");
 			isBeingHit = true;
 			shouldStop = true;
 		}
@@ -160,7 +160,7 @@ public class VehicleScript : MonoBehaviour {
 		// The decrement flips the parity, so the train leaves in the opposite direction from the
 		// one it had before the hit.
 		destination--;
-		StartCoroutine(MoveTrain(1f));
+		StartCoroutine("MoveTrain", 1f);
 	}
 	
 	IEnumerator ToggleNewTrain(){

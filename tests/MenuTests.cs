@@ -28,9 +28,11 @@ public class MenuTests : GameTest
 		Assert.Equal("com.example.dinogame", Controller.androidPackageName);
 
 		UnityEngine.Object.Instantiate(controller.gameObject);
+		UnityEngine.Object.Instantiate(AdManager.SharedController().gameObject);
 		Host.Frame();
 		Tap("PlayButton");
 		Assert.Same(controller, Controller.SharedController());
+		Assert.True(AdManager.SharedController());
 		Assert.Equal(1, Count("Controller"));
 		Assert.Equal(0, Count("Controller(Clone)"));
 
@@ -254,6 +256,9 @@ public class MenuTests : GameTest
 		Host.operatingSystem = "iPhone OS 8.1";
 		TapAll("RateButton", "InAppButton");
 		Assert.Equal(1, Logged("OpenURL: itms-apps://itunes.apple.com/app/id100000001"));
+		Host.operatingSystem = "iPhone OS 10.3";
+		TapAll("RateButton", "InAppButton");
+		Assert.Equal(2, Logged("OpenURL: itms-apps://itunes.apple.com/app/id100000001"));
 	}
 
 	[Fact]

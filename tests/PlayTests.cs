@@ -66,7 +66,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void Score_achievements_fire_only_inside_their_band()
+	public void Score_achievements_fire_from_their_total_on()
 	{
 		Controller controller = Boot();
 		controller.SetTotalScore(100200);
@@ -74,11 +74,11 @@ public class PlayTests : GameTest
 		controller.SetTotalScore(98800);
 		controller.SetTotalScore(2000);
 		Assert.Equal(201000, controller.GetTotalScore());
-		Assert.Equal(0, Logged("score200000"));
+		Assert.Equal(1, Logged("score200000"));
 	}
 
 	[Fact]
-	public void Kill_achievements_submit_one_tier_and_android_counts_the_total()
+	public void Kill_achievements_submit_one_tier_and_android_counts_each_run()
 	{
 		Controller controller = Boot(RuntimePlatform.Android);
 		Tap("LeaderboardButton");
@@ -89,7 +89,7 @@ public class PlayTests : GameTest
 		Assert.Equal(1, Logged("smash100"));
 		Assert.Equal(1, Logged("smash500"));
 		Host.Wait(0.6f);
-		Assert.Equal(1, Logged("PLAY_GAMES_ACHIEVEMENT_KILLS_A at 700 steps"));
+		Assert.Equal(1, Logged("PLAY_GAMES_ACHIEVEMENT_KILLS_A at 550 steps"));
 	}
 
 	[Fact]
@@ -107,9 +107,16 @@ public class PlayTests : GameTest
 		Assert.Equal(1, KTGameCenter.SharedCenter().highScoreRank);
 		Assert.Equal(1, KTGameCenter.SharedCenter().killingsRank);
 		Assert.Equal("World Rank: 1", Text("RankLabel"));
-		Assert.True(Logged("board.totalscore: local-player rank 1 value 100") > 1);
-		Assert.True(Logged("board.totalkills: local-player rank 1 value 2") > 1);
+		Assert.Equal(1, Logged("board.totalscore: local-player rank 1 value 100"));
+		Assert.Equal(1, Logged("board.totalkills: local-player rank 1 value 2"));
 		Assert.Equal(0, Logged("value 200"));
+
+		Play();
+		Hit("Hydrant");
+		TapAll("PauseButton", "HomeButton");
+		Host.Wait(6);
+		Assert.Equal(1, Logged("board.totalscore: local-player rank 1 value 150"));
+		Assert.Equal(1, Logged("board.totalkills: local-player rank 1 value 3"));
 
 		Tap("LeaderboardButton");
 		Tap("AchievementsButton");

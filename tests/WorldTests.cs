@@ -146,6 +146,13 @@ public class WorldTests : GameTest
 		Assert.Equal(40, crate.rigidbody.mass);
 		Host.Wait(0.5f);
 		Assert.True(crate.transform.position.y < -0.5f);
+		// The push from the hit lasts 2 seconds.
+		Host.Wait(1.6f);
+		crate.rigidbody.useGravity = false;
+		crate.rigidbody.velocity = Vector3.zero;
+		crate.transform.position = Player.transform.position + Vector3.up;
+		Host.Wait(0.1f);
+		Assert.Equal(Vector3.zero, crate.rigidbody.velocity);
 
 		Hit("Crate");
 		Assert.Equal("Score: 0", Text("ScoreLabel"));
@@ -215,11 +222,13 @@ public class WorldTests : GameTest
 	{
 		Transform lion = Find("Lion").transform;
 		Transform spider = Find("Spider").transform;
+		lion.eulerAngles = new Vector3(0, 90, 0);
+		spider.eulerAngles = new Vector3(0, 90, 0);
 		Vector3 lionStart = lion.position;
 		Vector3 spiderStart = spider.position;
 		Host.Wait(0.5f);
-		Assert.NotEqual(lionStart, lion.position);
-		Assert.NotEqual(spiderStart, spider.position);
+		Assert.True(Vector3.Distance(lionStart + lion.TransformDirection(Vector3.left) * 2, lion.position) < 0.01f);
+		Assert.True(Vector3.Distance(spiderStart - spider.forward * 2, spider.position) < 0.01f);
 		Hit("Lion");
 		Hit("Spider");
 		Assert.True(lion.animation.IsPlaying("roar"));
@@ -246,7 +255,8 @@ public class WorldTests : GameTest
 		Host.Wait(2.1f);
 		Assert.Equal(30, car.rigidbody.velocity.x, 3);
 
-		Host.Wait(1.1f);
+		// Hit within a second of its departure.
+		Host.Wait(0.5f);
 		Hit("Train1");
 		Assert.Equal("Score: 50", Text("ScoreLabel"));
 		Assert.True(car.rigidbody.useGravity);
@@ -277,6 +287,8 @@ public class WorldTests : GameTest
 	{
 		CameraScript camera = Find("Camera").GetComponent<CameraScript>();
 		Assert.True(camera.startingRotation);
+		// Steps of 2.5 degrees from here pass over the angles 0 to 1.
+		camera.transform.eulerAngles = new Vector3(10, 1.5f, 0);
 		Host.Wait(2.5f);
 		Assert.False(camera.startingRotation);
 		Vector3 rest = camera.transform.position;

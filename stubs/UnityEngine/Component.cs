@@ -116,8 +116,14 @@ namespace UnityEngine
 			return Host.StartRoutine(this, Host.Invoke(this, methodName, Host.NoArgument) as IEnumerator, methodName);
 		}
 
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			return Host.StartRoutine(this, Host.Invoke(this, methodName, value) as IEnumerator, methodName);
+		}
+
 		/// <summary>
-		/// Stops this behaviour's coroutines of that method.
+		/// Stops this behaviour's coroutines of that method that were started by its name; as in
+		/// Unity, one started from an IEnumerator runs on.
 		/// </summary>
 		public void StopCoroutine(string methodName)
 		{
@@ -138,6 +144,12 @@ namespace UnityEngine
 		{
 			Debug.Log(message);
 		}
+	}
+
+	public enum Space
+	{
+		World,
+		Self
 	}
 
 	public sealed class Transform : Component
@@ -273,6 +285,11 @@ namespace UnityEngine
 		public void Translate(Vector3 translation)
 		{
 			position += TransformDirection(translation);
+		}
+
+		public void Translate(Vector3 translation, Space relativeTo)
+		{
+			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)

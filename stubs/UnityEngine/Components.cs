@@ -26,6 +26,7 @@ namespace UnityEngine
 		public float drag;
 		public float angularDrag = 0.05f;
 		public Vector3 velocity;
+		public Vector3 angularVelocity;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public RigidbodyConstraints constraints;

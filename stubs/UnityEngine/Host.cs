@@ -446,12 +446,6 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			if(method == null)
-			{
-				string typeName = body.GetType().Name;
-				int end = typeName.IndexOf('>');
-				method = typeName.StartsWith("<") && end > 0 ? typeName.Substring(1, end - 1) : typeName;
-			}
 			Routine routine = new Routine();
 			routine.owner = owner;
 			routine.body = body;
