@@ -148,8 +148,7 @@ namespace UnityEngine
 
 	public enum Space
 	{
-		World,
-		Self
+		World
 	}
 
 	public sealed class Transform : Component
@@ -287,9 +286,12 @@ namespace UnityEngine
 			position += TransformDirection(translation);
 		}
 
+		/// <summary>
+		/// Moves in world axes, the only space the scripts ask for.
+		/// </summary>
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+			position += translation;
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
