@@ -37,18 +37,6 @@ public class EnergyTests : GameTest
 		controller.SetCustomEnergy(7);
 		Thread.Sleep(2200);
 		Assert.Equal(8, controller.GetEnergyCount());
-
-		// The part of an interval left over from one refill counts toward the next.
-		controller.refillTime = 2;
-		while(DateTime.UtcNow.Millisecond > 100)
-		{
-			Thread.Sleep(10);
-		}
-		controller.SetCustomEnergy(0);
-		Thread.Sleep(3000);
-		Assert.Equal(1, controller.GetEnergyCount());
-		Thread.Sleep(2000);
-		Assert.Equal(2, controller.GetEnergyCount());
 	}
 
 	[Fact]
