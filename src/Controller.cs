@@ -1845,7 +1845,7 @@ public class Controller : MonoBehaviour
 
 	public void CreateWindow(Window.WindowType type, int num)
 	{
-		GameObject go = (GameObject)Instantiate(Resources.Load("Window" + num)) as GameObject;
+		GameObject go = Instantiate(Resources.Load("Window" + num)) as GameObject;
 		Window window = go.GetComponent<Window>();
 		window.Init(type);
 		go.transform.parent = GameObject.FindWithTag("CenterAnchor").transform;

@@ -286,8 +286,7 @@ public class SoundManager : MonoBehaviour
 		}
 		PlayerPrefs.SetInt("RandomSoundKey", randomSoundKey);
 		PlayerPrefs.Save();
-		AudioClip goat = goatSounds[randomSoundKey]; 
-		effectsSource.clip = goat;		
+		effectsSource.clip = goatSounds[randomSoundKey];
 		effectsSource.Play();		
 	}
 	

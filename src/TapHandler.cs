@@ -574,8 +574,7 @@ public class TapHandler : MonoBehaviour
 	{	
 		// Init runs before the window is parented and scaled under the center anchor.
 		GameObject window = Instantiate(Resources.Load("Window") as GameObject) as GameObject;
-		Window temp = window.GetComponent<Window>();
-		temp.Init(type);
+		window.GetComponent<Window>().Init(type);
 		window.transform.parent = GameObject.FindWithTag("CenterAnchor").transform;
 		window.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
 		window.transform.localPosition = Vector3.zero;

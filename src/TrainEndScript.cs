@@ -17,8 +17,7 @@ public class TrainEndScript : MonoBehaviour {
 			// Each child under the parent must have a VehicleScript, or this throws. An object
 			// with no parent also throws.
 			for (int i = 0;i < other.transform.parent.childCount;i ++) {
-				GameObject temp = other.transform.parent.GetChild(i).gameObject;
-				temp.gameObject.GetComponent<VehicleScript>().Stop(1);
+				other.transform.parent.GetChild(i).GetComponent<VehicleScript>().Stop(1);
 			}						
 		}
 	}
@@ -27,8 +26,7 @@ public class TrainEndScript : MonoBehaviour {
 	{
 		if (other.gameObject.CompareTag(checkTag)) {			
 			for (int i = 0;i < other.transform.parent.childCount;i ++) {
-				GameObject temp = other.transform.parent.GetChild(i).gameObject;
-				temp.gameObject.GetComponent<VehicleScript>().Stop(1);
+				other.transform.parent.GetChild(i).GetComponent<VehicleScript>().Stop(1);
 			}						
 		}
 	}

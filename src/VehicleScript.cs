@@ -102,8 +102,7 @@ public class VehicleScript : MonoBehaviour {
 			GoatController.SharedController().Hit(gameObject, false);
 			// Every child of the parent, this train included, must carry a VehicleScript.
 			for(int i = 0; i < transform.parent.childCount; i++){
-				GameObject train = transform.parent.GetChild(i).gameObject;
-				train.gameObject.GetComponent<VehicleScript>().Stop(-1);
+				transform.parent.GetChild(i).GetComponent<VehicleScript>().Stop(-1);
 			}
 			
 			if(animation){
@@ -124,8 +123,7 @@ public class VehicleScript : MonoBehaviour {
 			canCheckForHit = false;
 			GoatController.SharedController().Hit(gameObject, false);
 			for(int i = 0; i < transform.parent.childCount; i++){
-				GameObject train = transform.parent.GetChild(i).gameObject;
-				train.gameObject.GetComponent<VehicleScript>().Stop(-1);
+				transform.parent.GetChild(i).GetComponent<VehicleScript>().Stop(-1);
 			}
 			Stop(-1);
 			if(animation){
