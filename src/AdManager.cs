@@ -38,7 +38,7 @@ public class AdManager : MonoBehaviour
 		// from the first fetch are not lost.
 		HeyzapAds.start("YOUR_HEYZAP_PUBLISHER_ID", HeyzapAds.FLAG_NO_OPTIONS);
 		HZIncentivizedAd.setDisplayListener(incentiveListener);
-		HZInterstitialAd.setDisplayListener(interstialListener);
+		HZInterstitialAd.setDisplayListener(interstitialListener);
 		canDisplayVideoAd = false;
 		
 		print("heyzap started");
@@ -234,7 +234,7 @@ public class AdManager : MonoBehaviour
 		}
 	}
 	
-	HZInterstitialAd.AdDisplayListener interstialListener = new HZInterstitialAd.AdDisplayListener((adState, tag) => { 
+	HZInterstitialAd.AdDisplayListener interstitialListener = new HZInterstitialAd.AdDisplayListener((adState, tag) => { 
     	if (adState.Equals("show")) {}
     	if (adState.Equals("hide"))
         {

@@ -43,7 +43,7 @@ public class Controller : MonoBehaviour
 	private string pumpkinsKey = "sadpop";
 	private string cabbageKey = "aspdsaldaslk";
 	private string hydrantKey = "zcxlk";
-	private string streelightKey = "sa231op";
+	private string streetlightKey = "sa231op";
 	private string cowsKey = "Ccklsadka";
 	private string mailboxesKey = "Maskdas";
 	private string coinsKey = "aslkdwqoeqlk";
@@ -1571,8 +1571,8 @@ public class Controller : MonoBehaviour
 	public void SetTotalKills(int kills)
 	{
 		// Sends this run's kills as the increment step.
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_A", kills);
-		IncrementAndroidAchievmentCount("PLAY_GAMES_ACHIEVEMENT_KILLS_B", kills);
+		IncrementAndroidAchievementCount("PLAY_GAMES_ACHIEVEMENT_KILLS_A", kills);
+		IncrementAndroidAchievementCount("PLAY_GAMES_ACHIEVEMENT_KILLS_B", kills);
 		kills += GetTotalKills();
 		
 		// Only one tier is submitted per call. Once the total reaches 500, the 100 tier is no
@@ -1588,7 +1588,7 @@ public class Controller : MonoBehaviour
 		SaveValue(totalKillsKey, kills);
 	}
 
-	private void IncrementAndroidAchievmentCount(string key, int kills)
+	private void IncrementAndroidAchievementCount(string key, int kills)
 	{
 		if(Application.platform == RuntimePlatform.Android)
 		{
@@ -1744,8 +1744,8 @@ public class Controller : MonoBehaviour
 	{
 		TimeSpan ts = DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1, 0, 0, 0));
 		int totalSeconds = (int)ts.TotalSeconds;
-		int previousSconds = GetValue(lastTimeKey);
-		int difference = totalSeconds - previousSconds;
+		int previousSeconds = GetValue(lastTimeKey);
+		int difference = totalSeconds - previousSeconds;
 
 		if(difference > refillTime)
 		{
@@ -1761,7 +1761,7 @@ public class Controller : MonoBehaviour
 			}
 			
 			SaveValue(energyKey, count);
-			SaveValue(lastTimeKey, previousSconds + timesFillUp * refillTime);
+			SaveValue(lastTimeKey, previousSeconds + timesFillUp * refillTime);
 		}
 		
 	}
@@ -1800,8 +1800,8 @@ public class Controller : MonoBehaviour
 	{
 		TimeSpan ts = DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1, 0, 0, 0));
 		int totalSeconds = (int)ts.TotalSeconds;
-		int previousSconds = GetValue(lastTimeKey);
-		int difference = totalSeconds - previousSconds;
+		int previousSeconds = GetValue(lastTimeKey);
+		int difference = totalSeconds - previousSeconds;
 		return difference;
 	}
 
