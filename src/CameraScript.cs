@@ -12,7 +12,6 @@ public class CameraScript : MonoBehaviour
 	Vector3 posDiff = Vector3.zero;
 	Vector3 angleDiff = Vector3.zero;
 	Vector3 rPosDiff = Vector3.zero;
-	Vector3 rAngleDiff = Vector3.zero;
 	bool shouldRevert;
 	[HideInInspector] public bool startingRotation;
 	float minYPos;
@@ -150,7 +149,6 @@ public class CameraScript : MonoBehaviour
 		ragdoll = trg;
 		
 		rPosDiff = new Vector3 (transform.position.x - trg.position.x, transform.position.y - trg.position.y, transform.position.z - trg.position.z);
-		rAngleDiff = new Vector3 (transform.eulerAngles.x - trg.eulerAngles.x, transform.eulerAngles.y - trg.eulerAngles.y, transform.eulerAngles.z - trg.eulerAngles.z);
 
 		isIndependent = true;
 	}
